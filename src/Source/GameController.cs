@@ -136,6 +136,10 @@ public class GameController : MonoBehaviour
             volumeYuk = 0;
             check[0].enabled = false;
         }
+        if (gameSound != null)
+        {
+            gameSound.volume = volumeYuk;
+        }
         if (effect == 1)
         {
             this.gameObject.GetComponent<AudioSource>().volume = 0;
