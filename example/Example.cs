@@ -104,7 +104,9 @@ public static class Example
             {
                 object item = items.GetValue(i);
                 GameObject shown = item as GameObject;
-                if (shown != null && shown.activeSelf && shown.name == field.Name + (value is Array ? "[" + i + "]" : string.Empty) && (shown.GetComponent<RCCUIController>() == null || ((GameController)controller).oynamaGameObj[shown.name.EndsWith("Don") ? 1 : 0].activeSelf))
+                // The scene's own UI objects (named after their field); a control shows with its set, touch or wheel.
+                bool ownUI = shown != null && shown.name == field.Name + (value is Array ? "[" + i + "]" : string.Empty);
+                if (ownUI && shown.activeSelf && (shown.GetComponent<RCCUIController>() == null || ((GameController)controller).oynamaGameObj[shown.name.EndsWith("Don") ? 1 : 0].activeSelf))
                 {
                     panels.Add(shown.name + Look(shown.transform));
                 }

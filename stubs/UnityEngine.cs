@@ -334,7 +334,7 @@ namespace UnityEngine
     {
         internal const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         public static readonly List<GameObject> objects = new List<GameObject>();
-        public static readonly List<string> sceneNames = new List<string>();
+        internal static readonly List<string> sceneNames = new List<string>();
         private static readonly List<Action> sceneBuilders = new List<Action>();
         internal static readonly List<Call> invokes = new List<Call>();
         internal static readonly List<Routine> routines = new List<Routine>();
