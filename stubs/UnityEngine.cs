@@ -67,7 +67,7 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.Routine started = new Engine.Routine { owner = this, body = routine };
+            Engine.Routine started = new Engine.Routine { body = routine };
             Engine.routines.Add(started);
             started.Step();
         }
@@ -355,7 +355,6 @@ namespace UnityEngine
 
         internal class Routine
         {
-            public MonoBehaviour owner;
             public IEnumerator body;
             private object wait;
             private int frame;
