@@ -436,8 +436,8 @@ public class MenuController : MonoBehaviour
     {
         if (bolumKilit[levelNo] == 1)
         {
-            AsyncOperation asyc = Application.LoadLevelAsync(levelNo + 1);
-            StartCoroutine(loadLevelAsync(asyc));
+            AsyncOperation async = Application.LoadLevelAsync(levelNo + 1);
+            StartCoroutine(loadLevelAsync(async));
             loadingMenu.SetActive(true);
             levelSelect.SetActive(false);
         }
